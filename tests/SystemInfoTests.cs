@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using Xunit;
+
+// The tests set process-wide environment variables, so none of them may run beside another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public sealed class SystemInfoTests
+{
+    private static string NewFolder()
+    {
+        return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+    }
+
+    private static void MakeVersionedFile(string path, string version)
+    {
+        string folder = NewFolder();
+        AssemblyBuilder builder = AppDomain.CurrentDomain.DefineDynamicAssembly(
+            new AssemblyName("Versioned"), AssemblyBuilderAccess.Save, folder);
+        builder.SetCustomAttribute(new CustomAttributeBuilder(
+            typeof(AssemblyFileVersionAttribute).GetConstructor(new[] { typeof(string) }), new object[] { version }));
+        builder.DefineDynamicModule("Versioned.dll", "Versioned.dll");
+        builder.DefineVersionInfoResource();
+        builder.Save("Versioned.dll");
+        File.Copy(Path.Combine(folder, "Versioned.dll"), path, true);
+    }
+
+    [Fact]
+    public void EnsureWorkingFolderCreatesTheSubfolderOnlyWhenBothValuesMatch()
+    {
+        string baseFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("-896224148", "-896223351");
+        Environment.SetEnvironmentVariable("-896224191", "-896223360");
+        Environment.SetEnvironmentVariable("-896224206", baseFolder);
+
+        Assert.True(SystemInfo.EnsureWorkingFolder());
+        Assert.True(Directory.Exists(baseFolder + "-896224141"));
+
+        baseFolder += "other";
+        Environment.SetEnvironmentVariable("-896224206", baseFolder);
+        Environment.SetEnvironmentVariable("-896224191", "other");
+
+        Assert.False(SystemInfo.EnsureWorkingFolder());
+        Assert.False(Directory.Exists(baseFolder + "-896224141"));
+    }
+
+    [Fact]
+    public void EnsureParentDirectoryMakesTheFolderOfAValidFilePath()
+    {
+        string file = Path.Combine(NewFolder(), "a", "b", "c.txt");
+
+        Assert.True(SystemInfo.IsValidFilePath(file));
+        Assert.True(SystemInfo.EnsureParentDirectory(file));
+        Assert.True(Directory.Exists(Path.GetDirectoryName(file)));
+    }
+
+    [Theory]
+    [InlineData("folder/")]
+    [InlineData("")]
+    [InlineData(null)]
+    public void PathsWithoutAFileNameAreInvalid(string path)
+    {
+        Assert.False(SystemInfo.IsValidFilePath(path));
+        Assert.False(SystemInfo.EnsureParentDirectory(path));
+    }
+
+    [Fact]
+    public void IsDriveRootPathTakesOnlyAnUppercaseLetterAndAColon()
+    {
+        Assert.True(SystemInfo.IsDriveRootPath("C:"));
+        Assert.False(SystemInfo.IsDriveRootPath("c:"));
+        Assert.False(SystemInfo.IsDriveRootPath("C:\\"));
+    }
+
+    [Fact]
+    public void InstalledVersionsNeedTheFolderTheFileAndAMatchingVersion()
+    {
+        string folder = NewFolder() + Path.DirectorySeparatorChar;
+
+        Assert.False(SystemInfo.IsFirstVersionInstalled(folder + "missing/"));
+        Assert.False(SystemInfo.IsSecondVersionInstalled(folder + "missing/"));
+        Assert.False(SystemInfo.IsFirstVersionInstalled(folder));
+        Assert.False(SystemInfo.IsSecondVersionInstalled(folder));
+
+        MakeVersionedFile(folder + "-896226732", "-896226766.1");
+        MakeVersionedFile(folder + "-896226774", "-896226793.1");
+        Assert.True(SystemInfo.IsFirstVersionInstalled(folder));
+        Assert.True(SystemInfo.IsSecondVersionInstalled(folder));
+
+        MakeVersionedFile(folder + "-896226732", "1.0");
+        MakeVersionedFile(folder + "-896226774", "1.0");
+        Assert.False(SystemInfo.IsFirstVersionInstalled(folder));
+        Assert.False(SystemInfo.IsSecondVersionInstalled(folder));
+    }
+}
