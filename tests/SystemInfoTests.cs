@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Windows.Forms;
 using Xunit;
 
 // The tests set process-wide environment variables, so none of them may run beside another.
@@ -12,6 +14,13 @@ public sealed class SystemInfoTests
     private static string NewFolder()
     {
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+    }
+
+    private static void UseWmiRepository(string text)
+    {
+        string path = Path.Combine(NewFolder(), "wmi.txt");
+        File.WriteAllText(path, text);
+        Environment.SetEnvironmentVariable("WMI_REPOSITORY", path);
     }
 
     private static void MakeVersionedFile(string path, string version)
@@ -93,5 +102,50 @@ public sealed class SystemInfoTests
         MakeVersionedFile(folder + "-896226774", "1.0");
         Assert.False(SystemInfo.IsFirstVersionInstalled(folder));
         Assert.False(SystemInfo.IsSecondVersionInstalled(folder));
+    }
+
+    [Fact]
+    public void WmiPropertiesComeFromTheFirstInstance()
+    {
+        UseWmiRepository("[-896224224]\n-896224024=one\n-896224108=two\n[-896224224]\n-896224024=three\n-896224108=four\n");
+
+        Assert.Equal("one", SystemInfo.QueryFirstWmiProperty());
+        Assert.Equal("two", SystemInfo.QuerySecondWmiProperty());
+
+        UseWmiRepository("[-896224033]\n-896224024=one\n");
+
+        Assert.Equal("", SystemInfo.QueryFirstWmiProperty());
+        Assert.Equal("", SystemInfo.QuerySecondWmiProperty());
+    }
+
+    [Fact]
+    public void DumpWmiPropertiesFormatsEveryPropertyOfEveryInstance()
+    {
+        UseWmiRepository("[-896224033]\nA=1\nB=text\n[-896224224]\nC=2\n[-896224033]\nD=3\n");
+
+        Assert.Equal("-896224071-896224071-896224071", SystemInfo.DumpWmiProperties());
+    }
+
+    [Fact]
+    public void ShowDriveReportShowsTheWmiBoxThenTheDriveInfoBox()
+    {
+        UseWmiRepository("[-896223879]\n-896223795=C:\n-896223903=3\n[-896223879]\n-896223795=Z:\n-896223903=9\n");
+        List<string> titles = new List<string>();
+
+        using (Timer timer = new Timer { Interval = 300 })
+        {
+            timer.Tick += delegate
+            {
+                if (Application.OpenForms.Count > 0)
+                {
+                    titles.Add(Application.OpenForms[0].Text);
+                    Application.OpenForms[0].Close();
+                }
+            };
+            timer.Start();
+            SystemInfo.ShowDriveReport();
+        }
+
+        Assert.Equal(new[] { "-896223827", "-896226696" }, titles);
     }
 }
