@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -11,6 +13,9 @@ using Xunit;
 
 public sealed class SystemInfoTests
 {
+    [DllImport("libc")]
+    private static extern int symlink(string target, string linkPath);
+
     private static string NewFolder()
     {
         return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
@@ -147,5 +152,18 @@ public sealed class SystemInfoTests
         }
 
         Assert.Equal(new[] { "-896223827", "-896226696" }, titles);
+    }
+
+    [Fact]
+    public void FindUnusedDriveLetterGivesTheLetterWhoseDeviceMatches()
+    {
+        string folder = NewFolder();
+        symlink("\\Device\\HarddiskVolume2", Path.Combine(folder, "C-896226565"));
+        symlink("\\Device\\CdRom0", Path.Combine(folder, "E-896226565"));
+        Environment.SetEnvironmentVariable("DOSDEVICES", folder);
+
+        Assert.Equal("E", SystemInfo.FindUnusedDriveLetter(new StringBuilder("\\Device\\CdRom0")));
+        Assert.Equal("", SystemInfo.FindUnusedDriveLetter(new StringBuilder("\\Device\\Floppy0")));
+        Assert.Equal("", SystemInfo.FindUnusedDriveLetter(new StringBuilder()));
     }
 }
