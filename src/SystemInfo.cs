@@ -57,43 +57,47 @@ public sealed class SystemInfo
 
     public static string QueryFirstWmiProperty()
     {
-        ManagementClass managementClass = new ManagementClass(StringResources.a(-896224224));
-        ManagementObjectCollection instances = managementClass.GetInstances();
+        using (ManagementClass managementClass = new ManagementClass(StringResources.a(-896224224)))
+        using (ManagementObjectCollection instances = managementClass.GetInstances())
+        {
+            // Count enumerates the whole WMI query before the first instance is taken.
+            if (instances == null || instances.Count <= 0)
+                return string.Empty;
 
-        // Count enumerates the whole WMI query before the first instance is taken.
-        if (instances == null || instances.Count <= 0)
-            return string.Empty;
+            using (ManagementObjectCollection.ManagementObjectEnumerator enumerator = instances.GetEnumerator())
+            {
+                // Reset then MoveNext positions the enumerator on the first instance; only that one is
+                // read.
+                enumerator.Reset();
+                enumerator.MoveNext();
+                ManagementObject first = (ManagementObject)enumerator.Current;
 
-        ManagementObjectCollection.ManagementObjectEnumerator enumerator = instances.GetEnumerator();
-        // Reset then MoveNext positions the enumerator on the first instance; only that one is
-        // read.
-        enumerator.Reset();
-        enumerator.MoveNext();
-        ManagementObject first = (ManagementObject)enumerator.Current;
+                Console.WriteLine(StringResources.a(-896224244), first[StringResources.a(-896224024)]);
 
-        Console.WriteLine(StringResources.a(-896224244), first[StringResources.a(-896224024)]);
+                if (first == null)
+                    return string.Empty;
 
-        if (first == null)
-            return string.Empty;
-
-        // A missing or null property value yields an empty string rather than null.
-        return first[StringResources.a(-896224024)] == null
-            ? string.Empty
-            : first[StringResources.a(-896224024)].ToString();
+                // A missing or null property value yields an empty string rather than null.
+                return first[StringResources.a(-896224024)] == null
+                    ? string.Empty
+                    : first[StringResources.a(-896224024)].ToString();
+            }
+        }
     }
 
     public static string DumpWmiProperties()
     {
         string result = string.Empty;
-        ManagementClass managementClass = new ManagementClass(StringResources.a(-896224033));
-        ManagementObjectCollection instances = managementClass.GetInstances();
-
-        foreach (ManagementObject instance in instances)
+        using (ManagementClass managementClass = new ManagementClass(StringResources.a(-896224033)))
+        using (ManagementObjectCollection instances = managementClass.GetInstances())
         {
-            foreach (PropertyData property in instance.Properties)
+            foreach (ManagementObject instance in instances)
             {
-                // Builds the text by repeated concatenation over every property of every instance.
-                result += string.Format(StringResources.a(-896224071), property.Name, property.Value);
+                foreach (PropertyData property in instance.Properties)
+                {
+                    // Builds the text by repeated concatenation over every property of every instance.
+                    result += string.Format(StringResources.a(-896224071), property.Name, property.Value);
+                }
             }
         }
 
@@ -102,70 +106,75 @@ public sealed class SystemInfo
 
     public static string QuerySecondWmiProperty()
     {
-        ManagementClass managementClass = new ManagementClass(StringResources.a(-896224224));
-        ManagementObjectCollection instances = managementClass.GetInstances();
+        using (ManagementClass managementClass = new ManagementClass(StringResources.a(-896224224)))
+        using (ManagementObjectCollection instances = managementClass.GetInstances())
+        {
+            if (instances == null || instances.Count <= 0)
+                return string.Empty;
 
-        if (instances == null || instances.Count <= 0)
-            return string.Empty;
+            using (ManagementObjectCollection.ManagementObjectEnumerator enumerator = instances.GetEnumerator())
+            {
+                enumerator.Reset();
+                enumerator.MoveNext();
+                ManagementObject first = (ManagementObject)enumerator.Current;
 
-        ManagementObjectCollection.ManagementObjectEnumerator enumerator = instances.GetEnumerator();
-        enumerator.Reset();
-        enumerator.MoveNext();
-        ManagementObject first = (ManagementObject)enumerator.Current;
+                Console.WriteLine(StringResources.a(-896224086), first[StringResources.a(-896224108)]);
 
-        Console.WriteLine(StringResources.a(-896224086), first[StringResources.a(-896224108)]);
+                if (first == null)
+                    return string.Empty;
 
-        if (first == null)
-            return string.Empty;
-
-        return first[StringResources.a(-896224108)] == null
-            ? string.Empty
-            : first[StringResources.a(-896224108)].ToString();
+                return first[StringResources.a(-896224108)] == null
+                    ? string.Empty
+                    : first[StringResources.a(-896224108)].ToString();
+            }
+        }
     }
 
     public static void ShowDriveReport()
     {
-        ManagementClass managementClass = new ManagementClass(StringResources.a(-896223879));
-        ManagementObjectCollection instances = managementClass.GetInstances();
         string report = string.Empty;
 
-        foreach (ManagementObject instance in instances)
+        using (ManagementClass managementClass = new ManagementClass(StringResources.a(-896223879)))
+        using (ManagementObjectCollection instances = managementClass.GetInstances())
         {
-            string kind;
-
-            // The unboxing cast needs the property to be a boxed uint exactly; any other boxed
-            // type throws.
-            switch ((uint)instance[StringResources.a(-896223903)])
+            foreach (ManagementObject instance in instances)
             {
-                case 0:
-                    kind = StringResources.a(-896223919);
-                    break;
-                case 1:
-                    kind = StringResources.a(-896223933);
-                    break;
-                case 2:
-                    kind = StringResources.a(-896223957);
-                    break;
-                case 3:
-                    kind = StringResources.a(-896223970);
-                    break;
-                case 4:
-                    kind = StringResources.a(-896223987);
-                    break;
-                case 5:
-                    kind = StringResources.a(-896223759);
-                    break;
-                case 6:
-                    kind = StringResources.a(-896223770);
-                    break;
-                // Any value outside 0 to 6 falls into this shared label.
-                default:
-                    kind = StringResources.a(-896223785);
-                    break;
-            }
+                string kind;
 
-            report = report + instance[StringResources.a(-896223795)].ToString()
-                     + StringResources.a(-896223810) + kind + StringResources.a(-896223818);
+                // The unboxing cast needs the property to be a boxed uint exactly; any other boxed
+                // type throws.
+                switch ((uint)instance[StringResources.a(-896223903)])
+                {
+                    case 0:
+                        kind = StringResources.a(-896223919);
+                        break;
+                    case 1:
+                        kind = StringResources.a(-896223933);
+                        break;
+                    case 2:
+                        kind = StringResources.a(-896223957);
+                        break;
+                    case 3:
+                        kind = StringResources.a(-896223970);
+                        break;
+                    case 4:
+                        kind = StringResources.a(-896223987);
+                        break;
+                    case 5:
+                        kind = StringResources.a(-896223759);
+                        break;
+                    case 6:
+                        kind = StringResources.a(-896223770);
+                        break;
+                    // Any value outside 0 to 6 falls into this shared label.
+                    default:
+                        kind = StringResources.a(-896223785);
+                        break;
+                }
+
+                report = report + instance[StringResources.a(-896223795)].ToString()
+                         + StringResources.a(-896223810) + kind + StringResources.a(-896223818);
+            }
         }
 
         MessageBox.Show(report, StringResources.a(-896223827));

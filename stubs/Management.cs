@@ -7,7 +7,7 @@ using System.IO;
 
 namespace System.Management
 {
-    public sealed class ManagementClass
+    public sealed class ManagementClass : IDisposable
     {
         private readonly string className;
 
@@ -50,9 +50,14 @@ namespace System.Management
 
             return new ManagementObjectCollection(instances);
         }
+
+        // The instances are plain objects here: there is nothing to release.
+        public void Dispose()
+        {
+        }
     }
 
-    public sealed class ManagementObjectCollection
+    public sealed class ManagementObjectCollection : IDisposable
     {
         private readonly List<ManagementObject> instances;
 
@@ -71,7 +76,11 @@ namespace System.Management
             return new ManagementObjectEnumerator(instances);
         }
 
-        public sealed class ManagementObjectEnumerator
+        public void Dispose()
+        {
+        }
+
+        public sealed class ManagementObjectEnumerator : IDisposable
         {
             private readonly List<ManagementObject> instances;
             private int index = -1;
@@ -95,6 +104,10 @@ namespace System.Management
             public void Reset()
             {
                 index = -1;
+            }
+
+            public void Dispose()
+            {
             }
         }
     }
