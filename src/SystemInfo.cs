@@ -322,7 +322,7 @@ public sealed class SystemInfo
 
         try
         {
-            string directory = Path.GetDirectoryName(path);
+            string directory = Path.GetDirectoryName(Path.GetFullPath(path));
 
             if (!Directory.Exists(directory))
                 Directory.CreateDirectory(directory);

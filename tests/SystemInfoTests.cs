@@ -68,6 +68,7 @@ public sealed class SystemInfoTests
         Assert.True(SystemInfo.IsValidFilePath(file));
         Assert.True(SystemInfo.EnsureParentDirectory(file));
         Assert.True(Directory.Exists(Path.GetDirectoryName(file)));
+        Assert.True(SystemInfo.EnsureParentDirectory("c.txt"));
     }
 
     [Theory]
