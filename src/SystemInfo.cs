@@ -202,11 +202,10 @@ public sealed class SystemInfo
     /// </summary>
     public static string[] GetFixedDriveRoots()
     {
-        DriveInfo[] drives = DriveInfo.GetDrives();
         string[] roots = new string[26];
         int count = 0;
 
-        foreach (DriveInfo drive in drives)
+        foreach (DriveInfo drive in DriveInfo.GetDrives())
         {
             if (drive.DriveType == DriveType.Fixed)
             {
@@ -221,11 +220,10 @@ public sealed class SystemInfo
 
     public static string[] GetOtherDriveRoots()
     {
-        DriveInfo[] drives = DriveInfo.GetDrives();
         string[] roots = new string[26];
         int count = 0;
 
-        foreach (DriveInfo drive in drives)
+        foreach (DriveInfo drive in DriveInfo.GetDrives())
         {
             // Both fixed and removable drives are collected, in DriveInfo.GetDrives order.
             if (drive.DriveType == DriveType.Fixed || drive.DriveType == DriveType.Removable)
@@ -240,10 +238,9 @@ public sealed class SystemInfo
 
     public static string GetTodayDateString()
     {
-        DateTime today = DateTime.Now.Date;
         // Formats with a fixed culture so the text does not depend on the user's regional
         // settings.
-        return today.ToString(StringResources.a(-896226712), new CultureInfo(StringResources.a(-896226728)));
+        return DateTime.Now.Date.ToString(StringResources.a(-896226712), new CultureInfo(StringResources.a(-896226728)));
     }
 
     /// <summary>
