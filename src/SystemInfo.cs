@@ -143,27 +143,27 @@ public sealed class SystemInfo
 
                 // The unboxing cast needs the property to be a boxed uint exactly; any other boxed
                 // type throws.
-                switch ((uint)instance[StringResources.a(-896223903)])
+                switch ((DriveType)(uint)instance[StringResources.a(-896223903)])
                 {
-                    case 0:
+                    case DriveType.Unknown:
                         kind = StringResources.a(-896223919);
                         break;
-                    case 1:
+                    case DriveType.NoRootDirectory:
                         kind = StringResources.a(-896223933);
                         break;
-                    case 2:
+                    case DriveType.Removable:
                         kind = StringResources.a(-896223957);
                         break;
-                    case 3:
+                    case DriveType.Fixed:
                         kind = StringResources.a(-896223970);
                         break;
-                    case 4:
+                    case DriveType.Network:
                         kind = StringResources.a(-896223987);
                         break;
-                    case 5:
+                    case DriveType.CDRom:
                         kind = StringResources.a(-896223759);
                         break;
-                    case 6:
+                    case DriveType.Ram:
                         kind = StringResources.a(-896223770);
                         break;
                     // Any value outside 0 to 6 falls into this shared label.
